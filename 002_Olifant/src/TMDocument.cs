@@ -652,12 +652,13 @@ namespace Olifant
 					bValue1 = BR.ReadBoolean(); // Picklist
 					bValue2 = BR.ReadBoolean(); // Multiple values
 					sValue = BR.ReadString(); // Name + key pairs
-					// The first comma-separated item is the attribute name. The rest are the key
-					// pairs that SetFromWF parses.
+					// The first comma-separated item is the attribute name with its extra data.
+					// The rest are the key pairs that SetFromWF parses.
 					aTmp = sValue.Split(",".ToCharArray());
-					if ( AddAttribute(aTmp[0], out nField) )
+					TMAttribute.ParseExtraDataWF(aTmp[0], out string sAttrName, out string sAttrData);
+					if ( AddAttribute(sAttrName, out nField) )
 					{
-						p_Form.CreateAttributeColumn(aTmp[0]);
+						p_Form.CreateAttributeColumn(sAttrName);
 						aField.Add(nField);
 						htPairs = new Hashtable();
 						A = new TMAttribute();
