@@ -147,7 +147,7 @@ namespace Olifant
 					foreach ( char C in INVALID_DATA_CHARS ) SB.Replace(C, ' ');
 					sData = SB.ToString();
 				}
-				if ( m_htPairs.ContainsKey(sValue) ) continue;
+				if ( m_htPairs.ContainsKey(sValue) || m_htPairs.ContainsValue(sText) ) continue;
 				m_aOrder.Add(sValue);
 				m_htPairs.Add(sValue, sData);
 			}
