@@ -297,6 +297,7 @@ namespace Olifant
             // m_udWidth
             // 
             this.m_udWidth.Location = new System.Drawing.Point(40, 72);
+            this.m_udWidth.Maximum = new decimal(new int[] { 5000, 0, 0, 0 });
             this.m_udWidth.Name = "m_udWidth";
             this.m_udWidth.Size = new System.Drawing.Size(60, 20);
             this.m_udWidth.TabIndex = 2;

@@ -207,7 +207,7 @@ namespace Olifant
 					{
 						// If the user wants to actually start
 						// with a UTF encoding, we go with that
-						m_cbEncoding.Text = p_sEncoding;
+						m_cbEncoding.Text = p_Data.m_sEncoding;
 					}
 					else
 					{

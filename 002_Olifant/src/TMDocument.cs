@@ -754,7 +754,7 @@ namespace Olifant
 
 					// Each value is translated through the attribute's key-pair table when the key
 					// is known. Otherwise the raw string is stored.
-					for ( int i=0; i<m_aAttributes.Count; i++ )
+					for ( int i=0; i<aField.Count; i++ )
 					{
 						sValue = BR.ReadString();
 						nField = (int)aField[i];
@@ -916,6 +916,7 @@ namespace Olifant
 			bool				bIsTWB = false;
 
 			bool				bIsFirstTag = false;
+			bool				bNoRead = false; // ReadInnerXml already moved to the next node
 
 			try
 			{
@@ -964,8 +965,9 @@ namespace Olifant
 					}
 				}
 
-				while ( XR.Read() && !bBatchMode )
+				while ( ( bNoRead || XR.Read() ) && !bBatchMode )
 				{
+					bNoRead = false;
 					switch ( XR.NodeType )
 					{
 						// <ELEMENT_NODE ATTRIBUTE>text</END_ELEMENT_NODE>
@@ -1113,6 +1115,7 @@ namespace Olifant
 									// The header keeps its inner XML with CRLF line ends, and
 									// export writes it back unchanged.
 									m_sHeader = XR.ReadInnerXml().Replace("\n", "\r\n");
+									bNoRead = true;
 								}
 							}
 							else if (sNode == "tu")
@@ -1325,6 +1328,7 @@ namespace Olifant
 										R[COL_CHANGEUSER] = sUChangeUser;
 										R[COL_USAGECOUNT] = nUsageCount;
 										R[COL_USAGEDATE] = dtDUsageDate;
+										bNoRead = true;
 									}
 								}
 							}
@@ -1345,6 +1349,7 @@ namespace Olifant
 								{
 									XR.MoveToContent();
 									sValue = XR.ReadInnerXml();
+									bNoRead = true;
 								}
 
 								// The flag prop sets the row flag and is not stored as an
@@ -1671,6 +1676,7 @@ namespace Olifant
 					if ( p_nType != 2 ) continue;
 					sName = sName.Substring(0, sName.Length-4);
 				}
+				else if ( p_nType != 0 ) continue;
 				p_XW.WriteStartElement("prop");
 				if ( A.m_bPickList )
 				{

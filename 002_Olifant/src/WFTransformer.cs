@@ -978,9 +978,8 @@ namespace Olifant
 						// Line OK? If there are errors, ignore the line.
 						asFields = s.Split(("\t").ToCharArray());
 						// Index 6 (the target) is read below, so lines with fewer than 7 fields
-						// throw at that point. They are counted as errors rather than reported as
-						// skipped.
-						if ( asFields.Length < 6 )
+						// are reported as skipped rather than counted as errors.
+						if ( asFields.Length < 7 )
 						{
 							m_FB.Call(MsgType.Error, 0,
 								"Line " + nLineNo.ToString() + ". Missing fields. The line '" + s + "' will be skipped.");
