@@ -1,6 +1,8 @@
 using System.Collections;
 using Lib01;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Olifant.Tests
 {
 	/// <summary>

@@ -143,6 +143,7 @@ namespace Olifant
 			C.HeaderText = p_sName;
 			C.m_sDescription = p_sDescription;
 			C.Width = p_nWidth;
+			C.NullText = "";
 			C.m_nField = m_aFields.Count;
 			m_aFields.Add(C);
 			return C;
@@ -427,8 +428,8 @@ namespace Olifant
 				if ( C.m_bShow && ( bInSet || C.MappingName == "Source" || C.MappingName == "Target" ))
 					m_GridStyle.GridColumnStyles.Add(C);
 			}
-			SetPercentWidths();
 			m_Grid.DataSource = m_V;
+			SetPercentWidths();
 			ShowEntry();
 			UpdateStatus();
 		}
@@ -517,7 +518,7 @@ namespace Olifant
 		/// <summary>
 		/// Runs a change of every entry, which is not an edit of the entries.
 		/// </summary>
-		private void RunOnAllEntries(bool p_bSwap)
+		internal void RunOnAllEntries(bool p_bSwap)
 		{
 			SaveEntry();
 			m_Log.SetMode(Lib01.Fb.PROGRESS);
@@ -545,8 +546,9 @@ namespace Olifant
 			m_Browser.SetData(m_Doc, m_V);
 			m_Browser.SetPreferences(m_Grid, m_edSource, m_edTarget);
 			m_Browser.SetGroupParameters("ParaID", "ParaSeq");
-			m_Browser.MoveToFirst();
+			// The browser's grid takes a current row only once it is shown.
 			m_Browser.Display();
+			m_Browser.MoveToFirst();
 			return true;
 		}
 
