@@ -372,8 +372,7 @@ namespace Olifant
 				return false;
 			}
 			m_Filter = p_Settings;
-			ShowEntry();
-			UpdateStatus();
+			RefreshGrid();
 			return true;
 		}
 
@@ -391,7 +390,7 @@ namespace Olifant
 				ShowError("Invalid sort order: " + E.Message);
 				return false;
 			}
-			ShowEntry();
+			RefreshGrid();
 			return true;
 		}
 
