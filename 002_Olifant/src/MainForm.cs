@@ -508,7 +508,6 @@ namespace Olifant
 			ArrayList aRows = new ArrayList();
 			for ( int i=0; i<m_V.Count; i++ )
 				if ( m_Grid.IsSelected(i) ) aRows.Add(m_V[i].Row);
-			if ( aRows.Count == 0 && GetCurrentRow() != null ) aRows.Add(GetCurrentRow());
 			foreach ( DataRow R in aRows ) R.Delete();
 			ShowEntry();
 			UpdateStatus();
@@ -635,9 +634,10 @@ namespace Olifant
 
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			// The Delete key removes the selected entries when the grid itself has the focus,
-			// not a cell being edited.
-			if ( keyData == Keys.Delete && m_Grid.Focused )
+			// The Delete key removes the selected entries when the grid has the focus and the
+			// current entry is selected, not a cell being edited.
+			if ( keyData == Keys.Delete && m_Grid.ContainsFocus && m_Grid.CurrentRowIndex >= 0
+				&& m_Grid.IsSelected(m_Grid.CurrentRowIndex) )
 			{
 				DeleteSelectedEntries();
 				return true;
