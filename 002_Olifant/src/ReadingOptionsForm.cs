@@ -167,8 +167,10 @@ namespace Olifant
 				m_chkIgnoreRegion.Checked = !p_Data.m_bRegionSensitive;
 				// Changing Checked raises CheckedChanged, which runs DisplayAutoLanguages. That
 				// saves the edit texts set just above into m_sSrcLang and m_sTrgLang before they
-				// are replaced, so the texts must be set first.
+				// are replaced, so the texts must be set first. Setting the value the box already
+				// has raises nothing, so the unticked case is displayed here.
 				m_chkAutoLang.Checked = p_Data.m_bAutoLanguages;
+				if (!m_chkAutoLang.Checked) DisplayAutoLanguages(false);
 			}
 			else
 			{

@@ -211,6 +211,16 @@ namespace Olifant
 		}
 
 		/// <summary>
+		/// Reads a date that Save wrote in the "u" pattern, as local time. A date saved unset
+		/// (MinValue, written "0001-01-01 00:00:00Z") loads unset in any time zone.
+		/// </summary>
+		private static DateTime ParseOlfDate (string p_sDate)
+		{
+			DateTime dt = DateTime.Parse(p_sDate, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+			return (dt == DateTime.MinValue) ? dt : dt.ToLocalTime();
+		}
+
+		/// <summary>
 		/// Returns false when the column does not exist or removal throws. The entry in
 		/// m_aAttributes is not touched here.
 		/// </summary>
@@ -429,8 +439,8 @@ namespace Olifant
 				BW.Write(m_sDataType);
 				BW.Write(m_sAdminLang);
 				BW.Write(m_sOTmf);
-				// Dates are stored as UTC in the "u" pattern. Load parses them with
-				// DateTime.Parse, which returns local time.
+				// Dates are stored as UTC in the "u" pattern. Load reads them back with ParseOlfDate,
+				// which returns local time, and an unset date (MinValue) unset.
 				BW.Write(m_dtChangeDate.ToUniversalTime().ToString("u")); // Universal format
 				BW.Write(m_sChangeUser);
 				BW.Write(m_sHeader);
@@ -625,7 +635,7 @@ namespace Olifant
 					m_sOTmf = BR.ReadString();
 					sValue = BR.ReadString();
 					if ( sValue.Length == 0 ) m_dtChangeDate = DateTime.Now;
-						else m_dtChangeDate = DateTime.Parse(sValue); // Change date
+						else m_dtChangeDate = ParseOlfDate(sValue); // Change date
 					m_sChangeUser = BR.ReadString(); // Change user
 					m_sHeader = BR.ReadString(); // Header content
 				}
@@ -633,15 +643,18 @@ namespace Olifant
 				bValue1 = BR.ReadBoolean(); // Picklist
 				bValue2 = BR.ReadBoolean(); // Multiple values
 				sValue = BR.ReadString(); // Key pairs
-				// The user list is always merged from the file, even on import. If its
-				// specification cannot be parsed, the load fails.
-				if ( !m_Users.SetFromWF(sValue, ref htValuesH) )
+				// An open takes the file's user list, an import merges it into the document's. If
+				// its specification cannot be parsed, the load fails.
+				if ( !(p_bImport ? m_Users.AddPairsWF(sValue, ref htValuesH) : m_Users.SetFromWF(sValue, ref htValuesH)) )
 				{
 					bRes = false;
 					return bRes;
 				}
-				m_Users.m_bPickList = bValue1;
-				m_Users.m_bMultiValues = bValue2;
+				if ( !p_bImport )
+				{
+					m_Users.m_bPickList = bValue1;
+					m_Users.m_bMultiValues = bValue2;
+				}
 
 				// Read attributes specs
 				nCount = BR.ReadInt32();
@@ -737,18 +750,18 @@ namespace Olifant
 
 					sValue = BR.ReadString();
 					if ( sValue.Length == 0 ) dtCreationDate = DateTime.Now;
-						else dtCreationDate = DateTime.Parse(sValue);
+						else dtCreationDate = ParseOlfDate(sValue);
 					sCreationUser = BR.ReadString();
 
 					sValue = BR.ReadString();
 					if ( sValue.Length == 0 ) dtChangeDate = DateTime.Now;
-						else dtChangeDate = DateTime.Parse(sValue);
+						else dtChangeDate = ParseOlfDate(sValue);
 					sChangeUser = BR.ReadString();
 
 					nUsageCount = BR.ReadInt32();
 					sValue = BR.ReadString();
 					if ( sValue.Length == 0 ) dtUsageDate = DateTime.Now;
-						else dtUsageDate = DateTime.Parse(sValue);
+						else dtUsageDate = ParseOlfDate(sValue);
 					DataRow R = AddRow(bFlagEntry, sID, sSource, sTarget, dtCreationDate,
 						sCreationUser, dtChangeDate, sChangeUser, nUsageCount, dtUsageDate);
 
@@ -1076,8 +1089,9 @@ namespace Olifant
 
 								if (htAttr.ContainsKey("srclang"))
 								{
-									// Only if tagged as auto-detect we accept Olifant to change the source language
-									if(p_Options.m_bAutoLanguages)
+									// Only while the languages are detected (an open, or an import into a
+									// document never loaded) is the source language taken from the file
+									if(bDetectLang)
 									{
 										m_sSrcLang = htAttr["srclang"].ToString();
 									}
@@ -1720,7 +1734,9 @@ namespace Olifant
                 if (p_nVersion == COL_USAGEDATE) {
                     enc = Encoding.GetEncoding("utf-16");
                 } else {
+                    // As LoadTMX reads it, a TMX document is UTF-8 unless it is UTF-16.
                     enc = Encoding.GetEncoding(m_sEncoding);
+                    if ( !(enc is UTF8Encoding) && !(enc is UnicodeEncoding) ) enc = Encoding.UTF8;
                 }
 				XW = new XmlTextWriter(p_sPath, enc);
 
