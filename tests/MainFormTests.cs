@@ -211,7 +211,15 @@ namespace Olifant.Tests
 			string sTU = "<tu><prop type=\"x-TXT:ParaID\">{0}</prop><prop type=\"x-TXT:ParaSeq\">{1}</prop>"
 				+ "<tuv xml:lang=\"en-US\"><seg>{2}</seg></tuv><tuv xml:lang=\"fr-FR\"><seg>{3}</seg></tuv></tu>";
 			string sBody = string.Format(sTU, "P1", "0", "[$1$] [$2$]", "[$1$] [$2$]") + string.Format(sTU, "P1", "1", "One.", "Un.")
-				+ string.Format(sTU, "P1", "2", "Two.", "Deux.") + string.Format(sTU, "P2", "0", "Other", "Autre");
+				+ string.Format(sTU, "P1", "2", "Two.", "Deux.");
+			string sTen = "", sSkeleton = "";
+			for ( int i=1; i<=10; i++ )
+			{
+				sTen += " S" + i;
+				sSkeleton += " [$" + i + "$]";
+				sBody += string.Format(sTU, "P2", i, "S" + i, "T" + i);
+			}
+			sBody += string.Format(sTU, "P2", "0", sSkeleton.Trim(), sSkeleton.Trim());
 			MainForm F = Open(TMX.Substring(0, TMX.IndexOf("<tu>")) + sBody + "</body></tmx>");
 			Assert.True(F.ShowBrowser());
 			Form B = (Form)typeof(MainForm).GetField("m_Browser", System.Reflection.BindingFlags.NonPublic
@@ -219,7 +227,7 @@ namespace Olifant.Tests
 			Assert.Equal("One. Two.", B.Controls.Find("m_edSourceGroup", true)[0].Text);
 			Assert.Equal("Un. Deux.", B.Controls.Find("m_edTargetGroup", true)[0].Text);
 			((BrowserForm)B).MoveToNext();
-			Assert.Equal("Other", B.Controls.Find("m_edSourceGroup", true)[0].Text);
+			Assert.Equal(sTen.Trim(), B.Controls.Find("m_edSourceGroup", true)[0].Text);
 		}
 	}
 }

@@ -259,12 +259,12 @@ namespace Olifant
 			// Loop through all V rows, copy into position in string buffer
 			for (int i=1; i<m_V.Count; i++)
 			{
-				// Rows 1 to n fill markers "[$1$]" to "[$n$]" in row 0's text by their position in
-				// the sorted view, so the order set in SearchGroup decides which segment lands
-				// where. For example, row 0 "A [$1$] C" with row 1 "B" gives "A B C".
-				// StringBuilder.Replace fills every copy of a marker, and a marker brought in by
-				// an earlier segment's text is filled by a later row.
-				sVarMarker = string.Format("[${0}$]", i);
+				// Each row fills the marker "[$n$]" in row 0's text where n is its sequence
+				// value, whatever its place in the view (the sequence column is text, so "10"
+				// sorts before "2"). For example, row 0 "A [$1$] C" with the row of sequence 1
+				// "B" gives "A B C". StringBuilder.Replace fills every copy of a marker, and a
+				// marker brought in by an earlier segment's text is filled by a later row.
+				sVarMarker = string.Format("[${0}$]", m_V[i].Row[m_sGroupSeqField]);
 				m_sbSrc.Replace(sVarMarker, m_V[i].Row["Source"].ToString());
 				m_sbTrg.Replace(sVarMarker, m_V[i].Row["Target"].ToString());
 			}
