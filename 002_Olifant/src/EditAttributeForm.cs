@@ -10,7 +10,6 @@ namespace Olifant
 	[ComVisible(false)]
 	public class EditAttributeForm : System.Windows.Forms.Form
 	{
-		private bool m_bOK = false;
 		private TMAttribute m_Attr = new TMAttribute();
 		private TMAttribute m_Users;
 		private ArrayList m_aAttributes;
@@ -126,7 +125,6 @@ namespace Olifant
 			this.m_btOK.Size = new System.Drawing.Size(76, 24);
 			this.m_btOK.TabIndex = 0;
 			this.m_btOK.Text = "OK";
-			this.m_btOK.Click += new System.EventHandler(this.m_btOK_Click);
 			// 
 			// m_edName
 			// 
@@ -186,18 +184,12 @@ namespace Olifant
 
 		}
 
-		private void m_btOK_Click(object sender, System.EventArgs e)
-		{
-			m_bOK = true;	
-		}
-
 		private void EditAttributeForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Only a close started by OK is validated. The flag is cleared first, so a later close
-			// by Cancel or the title bar after a rejected OK passes unchecked.
-			if (m_bOK)
+			// Only a close by OK is validated; Cancel and the title bar close unchecked. The
+			// dialog result is read because Mono raises Closing before the OK button's Click.
+			if (this.DialogResult == DialogResult.OK)
 			{
-				m_bOK = false;
 				// Names are compared in lower case, so names that differ only in case collide.
 				string sName = m_edName.Text.ToLower();
 				if (sName.Length == 0)

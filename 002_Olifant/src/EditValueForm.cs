@@ -9,7 +9,6 @@ namespace Olifant
 	[ComVisible(false)]
 	public class EditValueForm : System.Windows.Forms.Form
 	{
-		private bool m_bOK = false;
 		private TMAttribute m_Attr = new TMAttribute();
 		private bool m_bNew;
 		private int m_nIndex;
@@ -120,7 +119,6 @@ namespace Olifant
 			this.m_btOK.Size = new System.Drawing.Size(76, 24);
 			this.m_btOK.TabIndex = 0;
 			this.m_btOK.Text = "OK";
-			this.m_btOK.Click += new System.EventHandler(this.m_btOK_Click);
 			// 
 			// m_edValue
 			// 
@@ -180,18 +178,12 @@ namespace Olifant
 
 		}
 
-		private void m_btOK_Click(object sender, System.EventArgs e)
-		{
-			m_bOK = true;	
-		}
-
 		private void EditValueForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Only a close started by OK is validated. Clearing the flag first lets a later Cancel
-			// close without checks.
-			if (m_bOK)
+			// Only a close by OK is validated; Cancel and the title bar close unchecked. The
+			// dialog result is read because Mono raises Closing before the OK button's Click.
+			if (this.DialogResult == DialogResult.OK)
 			{
-				m_bOK = false;
 				// The lowered copy is used only for the checks. GetData returns the text as typed.
 				string sValue = m_edValue.Text.ToLower();
 				if (sValue.Length == 0)

@@ -142,6 +142,9 @@ namespace Olifant
 		}
 		public void GetData(ref TMDocument p_Doc)
 		{
+			// What the dialog shows for the selected attribute is kept, as on a change of selection.
+			SaveData();
+
 			// Copy the data
 			p_Doc.m_sSrcLang = m_edSrcLang.Text;
 			p_Doc.m_sTrgLang = m_edTrgLang.Text;

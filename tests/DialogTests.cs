@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Olifant.Tests
+{
+	public class DialogTests
+	{
+		/// <summary>
+		/// Runs p_Show while a timer, at each tick, answers an open message box with p_nAnswer, or
+		/// else hands the form on top to the next step. Returns the number of message boxes.
+		/// </summary>
+		public static int Drive(Action p_Show, DialogResult p_nAnswer, params Action<Form>[] p_aSteps)
+		{
+			int nBoxes = 0, nStep = 0;
+			Timer T = new Timer { Interval = 100 };
+			T.Tick += (s, e) =>
+			{
+				if ( Application.OpenForms.Count == 0 ) return;
+				Form Top = Application.OpenForms[Application.OpenForms.Count - 1];
+				if ( Top.GetType().Name == "MessageBoxForm" )
+				{
+					++nBoxes;
+					Top.DialogResult = p_nAnswer;
+				}
+				// A step that opens a dialog runs outside the tick, so the timer goes on.
+				else if ( nStep < p_aSteps.Length ) Top.BeginInvoke(p_aSteps[nStep++], Top);
+			};
+			T.Start();
+			try { p_Show(); }
+			finally { T.Dispose(); }
+			return nBoxes;
+		}
+
+		static Control Find(Form p_Form, string p_sName) => p_Form.Controls.Find(p_sName, true)[0];
+
+		static void Click(Form p_Form, string p_sName) => ((Button)Find(p_Form, p_sName)).PerformClick();
+
+		[Fact]
+		public void PropertiesKeepsTheValuesOfTheSelectedAttribute()
+		{
+			TMDocument D = new TMDocument();
+			D.Create("en-US", "fr-FR");
+			D.m_aAttributes.Add(new TMAttribute { m_sName = "Client" });
+			PropertiesForm P = new PropertiesForm();
+			P.SetData(D, true);
+			Drive(() => P.ShowDialog(), DialogResult.OK,
+				F => { ((ListBox)Find(F, "m_lbAttributes")).SelectedIndex = 1; ((CheckBox)Find(F, "m_chkHasPickList")).Checked = true;
+					Find(F, "m_edExtraData").Text = "note"; Click(F, "m_btAddValue"); },
+				F => { Find(F, "m_edValue").Text = "ACME"; Find(F, "m_edData").Text = "Acme Corp"; Click(F, "m_btOK"); },
+				F => Click(F, "m_btOK"));
+			P.GetData(ref D);
+			TMAttribute A = (TMAttribute)D.m_aAttributes[0];
+			Assert.Equal("Client;note,ACME,ACME Acme Corp", A.ToStringWF());
+		}
+
+		[Fact]
+		public void EditDialogsRunTheirChecksOnOK()
+		{
+			EditAttributeForm A = new EditAttributeForm();
+			A.SetData(new TMAttribute(), true, new TMAttribute { m_sName = "User ID" }, new ArrayList());
+			DialogResult nRes = DialogResult.None;
+			Assert.Equal(1, Drive(() => nRes = A.ShowDialog(), DialogResult.OK, F => Click(F, "m_btOK"),
+				F => { Find(F, "m_edName").Text = "Client"; Click(F, "m_btOK"); }));
+			Assert.Equal(DialogResult.OK, nRes);
+
+			EditValueForm V = new EditValueForm();
+			TMAttribute Attr = new TMAttribute { m_sName = "Client" };
+			Attr.AddValue("ACME", false);
+			V.SetData(Attr, -1, true, "acme", "");
+			Assert.Equal(1, Drive(() => nRes = V.ShowDialog(), DialogResult.OK, F => Click(F, "m_btOK"), F => Click(F, "m_btCancel")));
+			Assert.Equal(DialogResult.Cancel, nRes);
+		}
+	}
+}
