@@ -94,6 +94,20 @@ namespace Olifant.Tests
 		}
 
 		[Fact]
+		public void SaveOfAPartlyReadFileAsksFirst()
+		{
+			string sText = TMX.Replace("<seg>Cerise</seg></tuv>", "<seg>Cerise</seg></tuv><tuv xml:lang=\"de-DE\"><seg>Kirsche</seg></tuv>");
+			MainForm F = Open(sText);
+			bool bRes = true;
+			Assert.Equal(1, DialogTests.Drive(() => bRes = F.SaveDocument(), DialogResult.No));
+			Assert.False(bRes);
+			Assert.Equal(sText, File.ReadAllText(Tmp("in.tmx")));
+			Assert.Equal(1, DialogTests.Drive(() => bRes = F.SaveDocument(), DialogResult.Yes));
+			Assert.True(bRes);
+			Assert.DoesNotContain("Kirsche", File.ReadAllText(Tmp("in.tmx")));
+		}
+
+		[Fact]
 		public void ExportsWriteTheViewWithItsSortOrder()
 		{
 			MainForm F = Open(TMX);

@@ -244,10 +244,18 @@ namespace Olifant
 		}
 
 		/// <summary>
-		/// Writes the whole document back to its path, in the format it came from.
+		/// Writes the whole document back to its path, in the format it came from. A document that
+		/// does not hold all the data of that file asks first; No writes nothing.
 		/// </summary>
 		public bool SaveDocument()
 		{
+			if ( m_Doc.m_bHasOtherEntries )
+			{
+				if ( MessageBox.Show(this, String.Format("This document does not hold all the data of '{0}' (entries or parts that were skipped or could not be read). Saving overwrites the file without them.\n\nDo you want to overwrite it? Choose No to keep the file and use Save As instead.", m_Doc.m_sPath),
+					Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes ) return false;
+				// The file then holds what the document holds.
+				m_Doc.m_bHasOtherEntries = false;
+			}
 			int nFormat = m_Doc.m_nFormat;
 			if (( nFormat == TMDocument.TMFORMAT_TMX ) && ( m_Doc.m_sVersion == "1.1" ))
 				nFormat = TMDocument.TMFORMAT_TMX_1_1;
@@ -262,6 +270,7 @@ namespace Olifant
 			m_Doc.m_sPath = p_sPath;
 			m_Doc.m_nFormat = TMDocument.TMFORMAT_OLIFANT;
 			m_Doc.m_bIsNew = false;
+			m_Doc.m_bHasOtherEntries = false; // The new file holds the whole document
 			bool bRes = WriteDocument(p_sPath, TMDocument.TMFORMAT_OLIFANT, false);
 			UpdateStatus();
 			return bRes;
