@@ -46,11 +46,15 @@ namespace Olifant.Tests
 			D.m_aAttributes.Add(new TMAttribute { m_sName = "Client" });
 			PropertiesForm P = new PropertiesForm();
 			P.SetData(D, true);
-			Drive(() => P.ShowDialog(), DialogResult.OK,
+			// A value added twice in the dialog is refused by the Edit Value check.
+			Assert.Equal(1, Drive(() => P.ShowDialog(), DialogResult.OK,
 				F => { ((ListBox)Find(F, "m_lbAttributes")).SelectedIndex = 1; ((CheckBox)Find(F, "m_chkHasPickList")).Checked = true;
 					Find(F, "m_edExtraData").Text = "note"; Click(F, "m_btAddValue"); },
 				F => { Find(F, "m_edValue").Text = "ACME"; Find(F, "m_edData").Text = "Acme Corp"; Click(F, "m_btOK"); },
-				F => Click(F, "m_btOK"));
+				F => Click(F, "m_btAddValue"),
+				F => { Find(F, "m_edValue").Text = "acme"; Click(F, "m_btOK"); },
+				F => Click(F, "m_btCancel"),
+				F => Click(F, "m_btOK")));
 			P.GetData(ref D);
 			TMAttribute A = (TMAttribute)D.m_aAttributes[0];
 			Assert.Equal("Client;note,ACME,ACME Acme Corp", A.ToStringWF());

@@ -995,6 +995,8 @@ namespace Olifant
 			if (m_lbAttributes.SelectedItem == null) return;
 			TMAttribute Attr = (TMAttribute)m_lbAttributes.SelectedItem;
 
+			// The values shown go into the attribute first, for the dialog's duplicate check.
+			SaveData();
 			if (!EditValue(Attr, -1, true, ref sValue, ref sData)) return;
 
 			// Add to the list
