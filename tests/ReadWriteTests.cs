@@ -39,7 +39,7 @@ namespace Olifant.Tests
 			File.WriteAllText(Tmp("it.tmx"), Tmx("de-DE", "it-IT"));
 			F.ImportDocument(Tmp("it.tmx"), ExportTo.TMX);
 			Assert.Equal("en-US", F.m_Doc.m_sSrcLang);
-			Assert.Equal(1, F.m_V.Count);
+			Assert.Single(F.m_V);
 			Assert.True(F.m_Doc.m_bHasOtherEntries);
 		}
 
