@@ -238,7 +238,8 @@ namespace Olifant
 				}
 				else
 				{
-					// An edited name is checked only against the reserved users-list name.
+					// An edited name is checked against the reserved users-list name, and against the
+					// other attributes: the edited one still holds its old name, the name of m_Attr.
 					if (m_Users.m_sName.ToLower() == sName)
 					{
 						MessageBox.Show(string.Format("The attribute name for the users list ('{0}') is reserved.", m_Users.m_sName), 
@@ -247,6 +248,20 @@ namespace Olifant
 							m_edName.Focus();
 						m_edName.SelectAll();
 						e.Cancel = true;
+						return;
+					}
+					foreach (TMAttribute Attr in m_aAttributes)
+					{
+						if ((Attr.m_sName != m_Attr.m_sName) && (Attr.m_sName.ToLower() == sName))
+						{
+							MessageBox.Show(string.Format("An attribute named '{0}' already exists.", sName), 
+								System.Windows.Forms.Application.ProductName,
+								MessageBoxButtons.OK, MessageBoxIcon.Warning);
+							m_edName.Focus();
+							m_edName.SelectAll();
+							e.Cancel = true;
+							return;
+						}
 					}
 				}
 			}

@@ -220,23 +220,22 @@ namespace Olifant
 					e.Cancel = true;
 					return;
 				}
-				// Only new values are checked for duplicates, without regard to case. The message
-				// names the existing value in its stored spelling.
-				if (m_bNew)
+				// Values are checked for duplicates without regard to case; an edited value is not
+				// compared with itself, at m_nIndex (-1 for a new one). The message names the
+				// existing value in its stored spelling.
+				int nIndex = 0;
+				// check if the value exists already
+				foreach (string sAttrValue in m_Attr.m_aOrder)
 				{
-					// check if the new value exists already
-					foreach (string sAttrValue in m_Attr.m_aOrder)
+					if ((nIndex++ != m_nIndex) && (sValue == sAttrValue.ToLower()))
 					{
-						if (sValue == sAttrValue.ToLower())
-						{
-							MessageBox.Show(string.Format("The value '{0}' exists already for the attribute '{1}'.", sAttrValue, m_Attr.m_sName), 
-								System.Windows.Forms.Application.ProductName,
-								MessageBoxButtons.OK, MessageBoxIcon.Warning);
-							m_edValue.Focus();
-							m_edValue.SelectAll();
-							e.Cancel = true;
-							return;
-						}
+						MessageBox.Show(string.Format("The value '{0}' exists already for the attribute '{1}'.", sAttrValue, m_Attr.m_sName), 
+							System.Windows.Forms.Application.ProductName,
+							MessageBoxButtons.OK, MessageBoxIcon.Warning);
+						m_edValue.Focus();
+						m_edValue.SelectAll();
+						e.Cancel = true;
+						return;
 					}
 				}
 			}

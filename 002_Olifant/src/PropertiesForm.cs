@@ -176,8 +176,9 @@ namespace Olifant
 			// Nothing has been shown yet, so there is nothing to save.
 			if (m_Current == null) return;
 
-			// Copy the data
+			// Copy the data. The default is what the combo box shows, picked or typed.
 			m_Current.m_sExtraData = m_edExtraData.Text;
+			m_Current.m_sDefault = m_cbAttrDefault.Text;
 
 			// Update the attribute values
 			if (m_Current.m_bPickList)
@@ -1026,6 +1027,8 @@ namespace Olifant
 			string sOldValue = sValue;
 			string sData = sBoth.Substring(nTab + 2); // 2 because of the two tabs
 
+			// The values shown go into the attribute first, for the dialog's duplicate check by index.
+			SaveData();
 			if (!EditValue(Attr, nIndex, false, ref sValue, ref sData)) return;
 
 			// Update the list and the default
