@@ -91,6 +91,12 @@ namespace Olifant.Tests
 			string sText = File.ReadAllText(Tmp("in.tmx"));
 			Assert.Contains("version=\"1.1\"", sText);
 			Assert.Contains("Cherry", sText);
+
+			// A save stopped through the log is not reported as done, in TMX or in .olf.
+			F.m_Doc.SetLog(new TestLog { m_nProgress = 0 });
+			Assert.False(F.SaveDocument());
+			for ( int i=0; i<500; i++ ) F.m_Doc.AddRow(false, "", "s", "t", DateTime.Now, "", DateTime.Now, "", 0, DateTime.Now);
+			Assert.False(F.SaveDocumentAs(Tmp("stop.olf")));
 		}
 
 		[Fact]

@@ -11,11 +11,12 @@ namespace Olifant.Tests
 	public class TestLog : ILog
 	{
 		public ArrayList m_aMessages = new ArrayList();
+		public int m_nProgress = 1; // What a progress call answers: 0 stops the operation
 
 		public int Call(int p_nType, int p_nValue, string p_sText)
 		{
 			if ( p_nType != Fb.PROGRESS ) m_aMessages.Add(p_nType + ":" + p_sText);
-			return 1;
+			return ( p_nType == Fb.PROGRESS ) ? m_nProgress : 1;
 		}
 
 		public void SetMode(int p_nMode)

@@ -470,10 +470,15 @@ namespace Olifant
 				foreach (DataRow R in m_D.Tables[0].Rows)
 				{
 					++nCount;
-					// Progress is reported every 500 rows. A callback result of 0 stops the loop.
+					// Progress is reported every 500 rows. A callback result of 0 stops the loop, and
+					// the file, shorter than the count above says, is reported as not saved.
 					if ( nCount % 500 == 0 )
 					{
-						if ( m_FB.Call(Fb.PROGRESS, nCount, null) == 0 ) break;
+						if ( m_FB.Call(Fb.PROGRESS, nCount, null) == 0 )
+						{
+							bRes = false;
+							break;
+						}
 					}
 
 					BW.Write((int)R[COL_STATE]);
@@ -1281,7 +1286,8 @@ namespace Olifant
 									// Usage count
 									if (htAttr.ContainsKey("usagecount"))
 									{
-										nUsageCount = Int32.Parse(htAttr["usagecount"].ToString());
+										// As at tu level, a value that is not a number counts as zero.
+										Int32.TryParse(htAttr["usagecount"].ToString(), out nUsageCount);
 									}
 
 									// Usage date
@@ -1785,7 +1791,10 @@ namespace Olifant
 				{
 					nCount++;
 					if ( m_FB.Call(Fb.PROGRESS, Routines.GetPercentage(nCount, nTotal), null) == 0 )
+					{
+						bRes = false; // Stopped: the file holds only part of the entries
 						break;
+					}
 
 					XW.WriteStartElement("tu");
 					if ( DRV[COL_ID].ToString().Length > 0 )
