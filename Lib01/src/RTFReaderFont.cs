@@ -1,8 +1,4 @@
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
-
-using RainbowLog ;
-
 
 namespace Lib01
 {

@@ -771,7 +771,6 @@ namespace Olifant
 			DataRow					dataRow;
 			int						nErrorCount = 0;
 
-			string					sUser;
 			Hashtable				ht;
 			bool					bAttributesFound = false;
 
