@@ -939,7 +939,7 @@ namespace Olifant
 			if (!EditAttribute(NewAttr, true, m_Users, m_aAttributes)) return;
 			// Fields are numbered consecutively from 12 in list order. With three attributes, the
 			// new one gets 15.
-			NewAttr.m_nField = m_aAttributes.Count + 12;
+			NewAttr.m_nField = m_aAttributes.Count + TMDocument.COL_FIRSTATTR;
 			m_aAttributes.Add(NewAttr);
 			m_lbAttributes.Items.Add(NewAttr);
 			m_lbAttributes.SelectedIndex = m_lbAttributes.Items.Count - 1;

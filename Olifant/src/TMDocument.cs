@@ -1680,11 +1680,11 @@ namespace Olifant
 
 			// The first 9 entries of p_aFields are the fixed grid columns, so entry i maps to
 			// m_aAttributes[i-9].
-			for ( int i=9; i<p_aFields.Count; i++ )
+			for ( int i=DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i<p_aFields.Count; i++ )
 			{
 				DGC = (DataGridTextBoxColumnEx)p_aFields[i];
 				if ( p_DRV.Row[DGC.MappingName].ToString().Length == 0 ) continue;
-				A = (TMAttribute)m_aAttributes[i-9]; // Start at 9
+				A = (TMAttribute)m_aAttributes[i-DataGridTextBoxColumnEx.FIRSTATTRIBUTE];
 				sName = A.m_sName;
 				if ( sName.ToLower().LastIndexOf("@src") != -1 )
 				{

@@ -337,7 +337,7 @@ namespace Olifant
 					SW.WriteLine("<UsC>" + U.Row[TMDocument.COL_USAGECOUNT].ToString());
 
 					// Extra attributes marked for export, when they have a value.
-					for ( i=9; i<p_aFields.Count; i++ )
+					for ( i=DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i<p_aFields.Count; i++ )
 					{
 						col = (DataGridTextBoxColumnEx)p_aFields[i];
 						if ( col.m_bExport == true && U.Row[col.MappingName].ToString().Length > 0 )

@@ -57,7 +57,7 @@ namespace Olifant {
 			DataGridTextBoxColumnEx o;
 			// The first nine fields are never listed; with nine or fewer the list stays empty.
 			// Later entries must be DataGridTextBoxColumnEx or the cast throws.
-			for (int i = 9; i < p_aFields.Count; i++) {
+			for (int i = DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i < p_aFields.Count; i++) {
 				o = (DataGridTextBoxColumnEx)p_aFields[i];
 				// The column itself is the item, so SaveData writes the check state back into
 				// these same objects.

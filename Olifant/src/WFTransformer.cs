@@ -535,7 +535,7 @@ namespace Olifant
 				DateTime			dt;
 
 				// Only 4 extra fields can be exported. Let the user choose what fields to export.
-				for ( i=9; i<p_aFields.Count; i++ )
+				for ( i=DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i<p_aFields.Count; i++ )
 				{
 					if ( ((DataGridTextBoxColumnEx)p_aFields[i]).m_bExport == true )
 					{
@@ -612,7 +612,7 @@ namespace Olifant
 				// The order is the same in the upper and lower grids.
 				// DataGridTextBoxColumnEx has a reference to the Attribute array. Use that one.
 				count = 0;
-				for ( i=9; i<p_aFields.Count; i++ )
+				for ( i=DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i<p_aFields.Count; i++ )
 				{
 					col = (DataGridTextBoxColumnEx)p_aFields[i];
 					if ( col.m_bExport == true )
@@ -620,7 +620,7 @@ namespace Olifant
 						count++;
 						// This assumes m_aAttributes lines up with the grid columns from index 9
 						// onward.
-						attr = (TMAttribute)p_TM.m_aAttributes[i-9];
+						attr = (TMAttribute)p_TM.m_aAttributes[i-DataGridTextBoxColumnEx.FIRSTATTRIBUTE];
 						SW.Write(attr.ToStringWF() + "\t");
 					}
 				}
@@ -648,7 +648,7 @@ namespace Olifant
 					}
 
 					// Date
-					dt = (DateTime)(U.Row[8]);
+					dt = (DateTime)(U.Row[TMDocument.COL_CHANGEDATE]);
 					// A row without a set date (MinValue) gets the current time instead.
 					if ( dt == DateTime.MinValue ) // Sometimes dates or not set correctly
 					{
@@ -657,10 +657,10 @@ namespace Olifant
 					SW.Write(WFDate(dt, p_Options.m_fTimeDifference) + "\t");
 					
 					// User ID
-					sUser = U.Row[9].ToString();
+					sUser = U.Row[TMDocument.COL_CHANGEUSER].ToString();
 					if ( sUser.Length == 0 )
 					{
-						sUser = U.Row[7].ToString();
+						sUser = U.Row[TMDocument.COL_CREATIONUSER].ToString();
 						if ( sUser.Length == 0 )
 						{
 							sUser = p_TM.m_sUserID;
@@ -668,14 +668,14 @@ namespace Olifant
 					}
 					SW.Write(sUser + "\t");
 
-					// 'File' name
-					SW.Write(U.Row[10].ToString() + "\t");
+					// Usage count
+					SW.Write(U.Row[TMDocument.COL_USAGECOUNT].ToString() + "\t");
 						
 					// <source language> + <TAB>
 					SW.Write(p_TM.m_sSrcLang + "\t");
 						
 					// Source
-					s = ToWF(U.Row[4].ToString(), false, false);
+					s = ToWF(U.Row[TMDocument.COL_SOURCE].ToString(), false, false);
 					// An empty source is written as "[Empty]" so the line still has a source
 					// field.
 					if ( s.Length == 0 )
@@ -689,13 +689,13 @@ namespace Olifant
 					SW.Write(p_TM.m_sTrgLang + "\t");
 						
 					// Target
-					SW.Write(ToWF(U.Row[5].ToString(), false, false) + "\t");
+					SW.Write(ToWF(U.Row[TMDocument.COL_TARGET].ToString(), false, false) + "\t");
 
 					// Extra attributes
 					// Iterate through the upper grid's columns
 					count = 0;
 					// At most 4 values are written, matching the 4 header attribute columns.
-					for ( i=9; i<p_aFields.Count && count<4; i++ )
+					for ( i=DataGridTextBoxColumnEx.FIRSTATTRIBUTE; i<p_aFields.Count && count<4; i++ )
 					{
 						col = (DataGridTextBoxColumnEx)p_aFields[i];
 						if ( col.m_bExport == true )
@@ -783,9 +783,9 @@ namespace Olifant
 				// Problem if the user choses to overwrite or append,
 				// yet the import file contains users attributes or entries without users:
  				bAttributesFound = false;
-				// When appending with m_nFlagEntries 1, bAttributesFound is passed to AddRow for
+				// When appending with FLAG_ALWAYS, bAttributesFound is passed to AddRow for
 				// every entry.
-				if ( p_bImport == true && p_Options.m_nFlagEntries == 1)
+				if ( p_bImport == true && p_Options.m_nFlagEntries == ReadingOptions.FLAG_ALWAYS)
 				{
 					bAttributesFound = true;
 				}
@@ -827,7 +827,7 @@ namespace Olifant
 							if ( p_bImport == false )
 							{ // Read from file: reset all doc info.
 								p_TM.ResetInfo();
-								p_TM.m_nFormat = 2;
+								p_TM.m_nFormat = TMDocument.TMFORMAT_WF;
 
 								// Header fields:
 								ParseWFDate(asFields[0].Substring(1), out p_TM.m_dtChangeDate, p_Options.m_fTimeDifference, nLineNo);
@@ -1129,9 +1129,9 @@ namespace Olifant
 						break;
 					}
 
-					SW.Write(ToWF(U.Row[4].ToString(), true, p_Options.m_bNoEscape) + "\t"); // Source
+					SW.Write(ToWF(U.Row[TMDocument.COL_SOURCE].ToString(), true, p_Options.m_bNoEscape) + "\t"); // Source
 
-					SW.Write(ToWF(U.Row[5].ToString(), true, p_Options.m_bNoEscape)); // Target
+					SW.Write(ToWF(U.Row[TMDocument.COL_TARGET].ToString(), true, p_Options.m_bNoEscape)); // Target
 					SW.Write("\t");
 
 					if ( p_Options.m_sCommentField.Length > 0 )
