@@ -291,7 +291,7 @@ namespace Olifant
 				case TMDocument.TMFORMAT_TMX:
 					return m_Doc.ExportAsTMX(p_sPath, p_bExport, m_V, m_aFields, 14);
 				case TMDocument.TMFORMAT_TMX_1_1:
-					return m_Doc.ExportAsTMX(p_sPath, p_bExport, m_V, m_aFields, TMDocument.COL_USAGEDATE);
+					return m_Doc.ExportAsTMX(p_sPath, p_bExport, m_V, m_aFields, 11);
 				case TMDocument.TMFORMAT_WF:
 					WFTransformer WF = new WFTransformer();
 					WF.SetLog(m_Log);

@@ -1713,7 +1713,7 @@ namespace Olifant
 
 		/// <summary>
 		/// Exports the view, or every row when p_bExport is false. The view's filter and sort are
-		/// restored afterwards. When p_nVersion equals COL_USAGEDATE, it writes TMX 1.1 in UTF-16
+		/// restored afterwards. When p_nVersion is 11, it writes TMX 1.1 in UTF-16
 		/// with "lang"; otherwise it writes TMX 1.4 in m_sEncoding with "xml:lang".
 		/// </summary>
 		public bool ExportAsTMX (string p_sPath, bool p_bExport, System.Data.DataView p_V,
@@ -1737,7 +1737,7 @@ namespace Olifant
 
 				// Create an XML text writer
 				Encoding enc;
-                if (p_nVersion == COL_USAGEDATE) {
+                if (p_nVersion == 11) {
                     enc = Encoding.GetEncoding("utf-16");
                 } else {
                     // As LoadTMX reads it, a TMX document is UTF-8 unless it is UTF-16.
@@ -1755,7 +1755,7 @@ namespace Olifant
 
 				// Start TMX
 				XW.WriteStartElement("tmx");
-                XW.WriteAttributeString("version", (p_nVersion == COL_USAGEDATE) ? "1.1" : "1.4");
+                XW.WriteAttributeString("version", (p_nVersion == 11) ? "1.1" : "1.4");
 
 				// Start header
 				XW.WriteStartElement("header");
@@ -1828,7 +1828,7 @@ namespace Olifant
 					WriteAttributes(XW, p_aFields, DRV, 0);
 
 					XW.WriteStartElement("tuv");
-                    if (p_nVersion == COL_USAGEDATE) {
+                    if (p_nVersion == 11) {
                         XW.WriteAttributeString("lang", m_sSrcLang);
                     } else {
                         XW.WriteAttributeString("xml:lang", m_sSrcLang);
@@ -1845,7 +1845,7 @@ namespace Olifant
 					XW.WriteEndElement(); // tuv
 
 					XW.WriteStartElement("tuv");
-                    if (p_nVersion == COL_USAGEDATE) {
+                    if (p_nVersion == 11) {
                         XW.WriteAttributeString("lang", m_sTrgLang);
                     } else {
                         XW.WriteAttributeString("xml:lang", m_sTrgLang);
