@@ -156,12 +156,12 @@ namespace Olifant
             {
                 // The value must lie within the control's Minimum..Maximum range or the assignment
                 // throws.
-                m_udWidth.Value = (decimal)info.m_nWidth;
+                m_udWidth.Value = info.m_nWidth;
                 m_rdWidthPixel.Checked = true;
             }
             else
             {
-                m_udWidth.Value = (decimal)info.m_nPercent;
+                m_udWidth.Value = info.m_nPercent;
                 m_rdWidthPercent.Checked = true;
             }
             

@@ -162,8 +162,7 @@ namespace Olifant
 
 				// AcceptChanges after building the schema means the new document starts with no
 				// pending changes.
-				DataColumn[] A = new DataColumn[1] { C1 };
-				C.PrimaryKey = A;
+				C.PrimaryKey = new DataColumn[] { C1 };
 
 				m_D.AcceptChanges();
 				m_bIsOpen = true;
@@ -281,22 +280,20 @@ namespace Olifant
 			p_nIndex = -1;
 			try
 			{
-				string S = p_sName;
-
 				// Search first for existing column
 				p_nIndex = 0;
 				// Names are compared with ==, so the match is case-sensitive even though
 				// DataColumnCollection lookups are not.
 				foreach (DataColumn col in m_D.Tables[0].Columns)
 				{
-					if ( col.ColumnName == S )
+					if ( col.ColumnName == p_sName )
 						return false;
 					++p_nIndex;
 				}
         
 				// The column does not exist anywhere: add it
 				// No index for pick-lists for performance: it's using the string directly
-				m_D.Tables[0].Columns.Add(S, typeof(String));
+				m_D.Tables[0].Columns.Add(p_sName, typeof(String));
 
 				p_nIndex = m_D.Tables[0].Columns.Count-1;
 				m_D.AcceptChanges();
@@ -319,7 +316,7 @@ namespace Olifant
 			DateTime p_dtUsageDate)
 		{
 			DataRow R = m_D.Tables[0].NewRow();
-			R[COL_STATE] = (int)1;
+			R[COL_STATE] = 1;
 			R[COL_FLAG] = p_bFlag;
 			R[COL_ID] = p_sID;
 			R[COL_SOURCE] = p_sSource;
@@ -358,7 +355,7 @@ namespace Olifant
 
 				for ( int i=0; i<SB.Length; i++ )
 				{
-					if (( (int)SB[i] ) < 0x20 )
+					if ( SB[i] < 0x20 )
 					{
 						if ( SB[i] != '\t' && SB[i] != '\n' && SB[i] != '\r' )
 						{
@@ -1309,7 +1306,7 @@ namespace Olifant
 										if ( R == null )
 										{
 											R = m_D.Tables[0].NewRow();
-											R[COL_STATE] = (int)1;
+											R[COL_STATE] = 1;
 											R[COL_FLAG] = bFlagValue;
 											R[COL_ID] = sCurrAttr;
 											R[COL_SOURCE] = "";

@@ -998,7 +998,7 @@ namespace Olifant
 							{
 								// An invalid count does not reject the line. It becomes 0 after an
 								// error message.
-								nCount = int.Parse((string)asFields[2]);
+								nCount = int.Parse(asFields[2]);
 							}
 							catch (Exception e)
 							{
@@ -1050,9 +1050,9 @@ namespace Olifant
 									{ // Translate the value using the equivalence table.
 										// A code found in the value table becomes the readable
 										// value. Any other code is kept as it is.
-										if ( ht.ContainsKey(asFields[i].ToString()) )
+										if ( ht.ContainsKey(asFields[i]) )
 										{
-											dataRow[nAttr] = ht[asFields[i].ToString()];
+											dataRow[nAttr] = ht[asFields[i]];
 										}
 										else
 										{
