@@ -656,19 +656,19 @@ namespace Olifant
 
 			// Determine column widths to fit inside grid
 			int nClientWidth = m_Grid.ClientSize.Width - (nRemainWidth + m_Grid.RowHeaderWidth + 5 + 16);
-			float nColWidth = (float) (nClientWidth/100.0);
+			float fColWidth = (float) (nClientWidth/100.0);
 
 			DataGridTextBoxColumn gridColumn;
 			
 			// Source column
 			gridColumn = (DataGridTextBoxColumn) m_Grid.TableStyles[0].GridColumnStyles[1];
-			gridColumn.Width = (int)(nColWidth * 50.0);
+			gridColumn.Width = (int)(fColWidth * 50.0);
 			if (gridColumn.Width < 15)
 				gridColumn.Width = 15;
 
 			// Target Column
 			gridColumn = (DataGridTextBoxColumn) m_Grid.TableStyles[0].GridColumnStyles[2];
-			gridColumn.Width = (int)(nColWidth * 50.0);
+			gridColumn.Width = (int)(fColWidth * 50.0);
 			if (gridColumn.Width < 15)
 				gridColumn.Width = 15;
 		}

@@ -31,7 +31,7 @@ namespace Olifant
         private System.Windows.Forms.Button m_btOK;
         private System.Windows.Forms.CheckBox m_chkDisplaySet1;
         private System.Windows.Forms.CheckBox m_chkDisplaySet2;
-        private System.Windows.Forms.Label m_sPercentInfoNote;
+        private System.Windows.Forms.Label m_stPercentInfoNote;
         private System.Windows.Forms.Label m_stPercentageInfo;
         private System.Windows.Forms.Button m_btFitPercent;
         private System.Windows.Forms.Panel m_pnlCheckBoxes;
@@ -146,12 +146,12 @@ namespace Olifant
             ColumnExInfo info = (ColumnExInfo)m_lbFields.Items[m_nCurrent];
             // Source and Target always stay in both display sets, so those check boxes are
             // disabled for them.
-            bool bPertmanent = info.m_sMappingName == "Source" || info.m_sMappingName == "Target";
+            bool bPermanent = info.m_sMappingName == "Source" || info.m_sMappingName == "Target";
             m_chkReadOnly.Checked = info.m_bReadOnly;
             m_chkDisplaySet1.Checked = info.m_bDisplay1;
-            m_chkDisplaySet1.Enabled = !bPertmanent;
+            m_chkDisplaySet1.Enabled = !bPermanent;
             m_chkDisplaySet2.Checked = info.m_bDisplay2;
-            m_chkDisplaySet2.Enabled = !bPertmanent;
+            m_chkDisplaySet2.Enabled = !bPermanent;
             if (info.m_nPercent == 0)
             {
                 // The value must lie within the control's Minimum..Maximum range or the assignment
@@ -201,7 +201,7 @@ namespace Olifant
             m_btFitPercent = new System.Windows.Forms.Button();
             m_pnlOptions = new System.Windows.Forms.Panel();
             m_stPercentageInfo = new System.Windows.Forms.Label();
-            m_sPercentInfoNote = new System.Windows.Forms.Label();
+            m_stPercentInfoNote = new System.Windows.Forms.Label();
             m_pnlWidth = new System.Windows.Forms.Panel();
             m_rdWidthPercent = new System.Windows.Forms.RadioButton();
             m_rdWidthPixel = new System.Windows.Forms.RadioButton();
@@ -241,7 +241,7 @@ namespace Olifant
             this.m_pnlOptions.Anchor = (System.Windows.Forms.AnchorStyles.Top 
                 | System.Windows.Forms.AnchorStyles.Right);
             this.m_pnlOptions.Controls.Add(this.m_stPercentageInfo);
-            this.m_pnlOptions.Controls.Add(this.m_sPercentInfoNote);
+            this.m_pnlOptions.Controls.Add(this.m_stPercentInfoNote);
             this.m_pnlOptions.Controls.Add(this.m_pnlWidth);
             this.m_pnlOptions.Controls.Add(this.m_udWidth);
             this.m_pnlOptions.Controls.Add(this.m_stWidthlabel);
@@ -258,13 +258,13 @@ namespace Olifant
             this.m_stPercentageInfo.Size = new System.Drawing.Size(184, 32);
             this.m_stPercentageInfo.TabIndex = 5;
             // 
-            // m_sPercentInfoNote
+            // m_stPercentInfoNote
             // 
-            this.m_sPercentInfoNote.Location = new System.Drawing.Point(0, 124);
-            this.m_sPercentInfoNote.Name = "m_sPercentInfoNote";
-            this.m_sPercentInfoNote.Size = new System.Drawing.Size(184, 16);
-            this.m_sPercentInfoNote.TabIndex = 4;
-            this.m_sPercentInfoNote.Text = "Percentage usage:";
+            this.m_stPercentInfoNote.Location = new System.Drawing.Point(0, 124);
+            this.m_stPercentInfoNote.Name = "m_stPercentInfoNote";
+            this.m_stPercentInfoNote.Size = new System.Drawing.Size(184, 16);
+            this.m_stPercentInfoNote.TabIndex = 4;
+            this.m_stPercentInfoNote.Text = "Percentage usage:";
             // 
             // m_pnlWidth
             // 

@@ -27,9 +27,9 @@ namespace Olifant
 		private System.Windows.Forms.MenuItem m_miOrderAscending;
 		private System.Windows.Forms.MenuItem m_miOrderDescending;
 		private System.Windows.Forms.MenuItem m_miExampleSourceMostRecent;
-		private System.Windows.Forms.MenuItem m_miExamplesMostRecent;
-		private System.Windows.Forms.MenuItem m_miOrderSourceKeyAscending;
-		private System.Windows.Forms.MenuItem m_miOrderFlaggedSource;
+		private System.Windows.Forms.MenuItem m_miExampleMostRecent;
+		private System.Windows.Forms.MenuItem m_miExampleSourceKeyAscending;
+		private System.Windows.Forms.MenuItem m_miExampleFlaggedSource;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -120,9 +120,9 @@ namespace Olifant
 			this.m_mnuFields = new System.Windows.Forms.ContextMenu();
 			this.m_mnuExamples = new System.Windows.Forms.ContextMenu();
 			this.m_miExampleSourceMostRecent = new System.Windows.Forms.MenuItem();
-			this.m_miExamplesMostRecent = new System.Windows.Forms.MenuItem();
-			this.m_miOrderSourceKeyAscending = new System.Windows.Forms.MenuItem();
-			this.m_miOrderFlaggedSource = new System.Windows.Forms.MenuItem();
+			this.m_miExampleMostRecent = new System.Windows.Forms.MenuItem();
+			this.m_miExampleSourceKeyAscending = new System.Windows.Forms.MenuItem();
+			this.m_miExampleFlaggedSource = new System.Windows.Forms.MenuItem();
 			this.m_mnuOrder = new System.Windows.Forms.ContextMenu();
 			this.m_miOrderAscending = new System.Windows.Forms.MenuItem();
 			this.m_miOrderDescending = new System.Windows.Forms.MenuItem();
@@ -238,9 +238,9 @@ namespace Olifant
 			// 
 			this.m_mnuExamples.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						   this.m_miExampleSourceMostRecent,
-																						   this.m_miExamplesMostRecent,
-																						   this.m_miOrderSourceKeyAscending,
-																						   this.m_miOrderFlaggedSource});
+																						   this.m_miExampleMostRecent,
+																						   this.m_miExampleSourceKeyAscending,
+																						   this.m_miExampleFlaggedSource});
 			// 
 			// m_miExampleSourceMostRecent
 			// 
@@ -248,23 +248,23 @@ namespace Olifant
 			this.m_miExampleSourceMostRecent.Text = "Sort by Source, Most Recent First";
 			this.m_miExampleSourceMostRecent.Click += new System.EventHandler(this.m_miExampleSourceMostRecent_Click);
 			// 
-			// m_miExamplesMostRecent
+			// m_miExampleMostRecent
 			// 
-			this.m_miExamplesMostRecent.Index = 1;
-			this.m_miExamplesMostRecent.Text = "Sort by Most Recent First";
-			this.m_miExamplesMostRecent.Click += new System.EventHandler(this.m_miExamplesMostRecent_Click);
+			this.m_miExampleMostRecent.Index = 1;
+			this.m_miExampleMostRecent.Text = "Sort by Most Recent First";
+			this.m_miExampleMostRecent.Click += new System.EventHandler(this.m_miExamplesMostRecent_Click);
 			// 
-			// m_miOrderSourceKeyAscending
+			// m_miExampleSourceKeyAscending
 			// 
-			this.m_miOrderSourceKeyAscending.Index = 2;
-			this.m_miOrderSourceKeyAscending.Text = "Sort by Source, In Key Ascending Order";
-			this.m_miOrderSourceKeyAscending.Click += new System.EventHandler(this.m_miOrderSourceKeyAscending_Click);
+			this.m_miExampleSourceKeyAscending.Index = 2;
+			this.m_miExampleSourceKeyAscending.Text = "Sort by Source, In Key Ascending Order";
+			this.m_miExampleSourceKeyAscending.Click += new System.EventHandler(this.m_miOrderSourceKeyAscending_Click);
 			// 
-			// m_miOrderFlaggedSource
+			// m_miExampleFlaggedSource
 			// 
-			this.m_miOrderFlaggedSource.Index = 3;
-			this.m_miOrderFlaggedSource.Text = "Sort Flagged Entries First, by Source";
-			this.m_miOrderFlaggedSource.Click += new System.EventHandler(this.m_miOrderFlaggedSource_Click);
+			this.m_miExampleFlaggedSource.Index = 3;
+			this.m_miExampleFlaggedSource.Text = "Sort Flagged Entries First, by Source";
+			this.m_miExampleFlaggedSource.Click += new System.EventHandler(this.m_miOrderFlaggedSource_Click);
 			// 
 			// m_mnuOrder
 			// 

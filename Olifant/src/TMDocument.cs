@@ -815,7 +815,7 @@ namespace Olifant
 			TMAttribute A;
 
 			// True unless the creation tool name starts with "sdl", compared without case.
-			bool bSDLXLIFFProps = !(m_sCreationTool.ToLower().IndexOf("sdl") == 0);
+			bool bSplitValues = !(m_sCreationTool.ToLower().IndexOf("sdl") == 0);
 
 			try
 			{
@@ -885,7 +885,7 @@ namespace Olifant
 
 					if ( bIndexed )
 					{  // Check for picklist member
-						((TMAttribute)m_aAttributes[nField-COL_FIRSTATTR]).AddValue(p_htProps[S1].ToString(), bSDLXLIFFProps);
+						((TMAttribute)m_aAttributes[nField-COL_FIRSTATTR]).AddValue(p_htProps[S1].ToString(), bSplitValues);
 					}
 				}
 			}
@@ -923,7 +923,7 @@ namespace Olifant
 			string				sUChangeUser = "";
 			DateTime			dtDUsageDate = DateTime.Now;
 			int					nUsageCount = 0;
-			bool				bBatchMode = false;
+			bool				bStop = false;
 			bool				bRes = true;
 			bool				bInTU = false;
 			bool				bInTUV = false;
@@ -980,7 +980,7 @@ namespace Olifant
 					}
 				}
 
-				while ( ( bNoRead || XR.Read() ) && !bBatchMode )
+				while ( ( bNoRead || XR.Read() ) && !bStop )
 				{
 					bNoRead = false;
 					switch ( XR.NodeType )
@@ -1457,7 +1457,7 @@ namespace Olifant
 								if ( nCount % 50 == 0 )
 								{
 									if ( m_FB.Call(Fb.PROGRESS, nCount, null) == 0 )
-										bBatchMode = true;
+										bStop = true;
 								}
 							}
 							else if (XR.Name=="tuv")

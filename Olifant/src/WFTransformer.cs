@@ -772,7 +772,7 @@ namespace Olifant
 			int						nErrorCount = 0;
 
 			Hashtable				ht;
-			bool					bAttributesFound = false;
+			bool					bFlag = false;
 
 			try
 			{ 
@@ -782,12 +782,12 @@ namespace Olifant
 				m_FB.SetMode(MsgType.Progression);
 				// Problem if the user choses to overwrite or append,
 				// yet the import file contains users attributes or entries without users:
- 				bAttributesFound = false;
-				// When appending with FLAG_ALWAYS, bAttributesFound is passed to AddRow for
+ 				bFlag = false;
+				// When appending with FLAG_ALWAYS, bFlag is passed to AddRow for
 				// every entry.
 				if ( p_bImport == true && p_Options.m_nFlagEntries == ReadingOptions.FLAG_ALWAYS)
 				{
-					bAttributesFound = true;
+					bFlag = true;
 				}
 
 				while ( bLoadSuccessfully == true )
@@ -1025,7 +1025,7 @@ namespace Olifant
 
 						// The source is in field 4 and the target in field 6. The parsed date is
 						// used for all three date arguments.
-						dataRow = p_TM.AddRow(bAttributesFound, "", FromWF(asFields[4]), FromWF(asFields[6]),
+						dataRow = p_TM.AddRow(bFlag, "", FromWF(asFields[4]), FromWF(asFields[6]),
 							dtDate, "", dtDate, s, nCount, dtDate);
 
 						if ( dataRow != null )
