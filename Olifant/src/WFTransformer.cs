@@ -777,7 +777,7 @@ namespace Olifant
 			try
 			{ 
 				// With detection enabled, a byte-order mark overrides the requested encoding. The
-				// encoding actually used is sent back at line 796.
+				// encoding actually used is sent back in p_Options with the header.
 				SR = new StreamReader(p_sPath, Encoding.GetEncoding(p_Options.m_sEncoding), true);
 				m_FB.SetMode(MsgType.Progression);
 				// Problem if the user choses to overwrite or append,
@@ -846,7 +846,7 @@ namespace Olifant
 								{
 									s = "User ID,"+s;
 								}
-								// htHelper collects user keys and names, and line 938 uses it to
+								// htHelper collects user keys and names, and the entry lines use it to
 								// map entry users.
 								if ( p_TM.m_Users.SetFromWF(s, ref htHelper) == false )
 								{
@@ -893,7 +893,7 @@ namespace Olifant
 							// Extra attributes. There are places for these in both the TMDocument class and the GUI.
 							nCount = asFields.Length-1;
 							// Fields from index 7 onward define extra attributes. Their positions
-							// must line up with the entry fields read at line 961.
+							// must line up with the attribute fields of the entry lines.
 							for ( i=7; i<=nCount; i++ )
 							{
 								string[]	asValues = asFields[i].Split((",").ToCharArray());
