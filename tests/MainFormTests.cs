@@ -67,7 +67,7 @@ namespace Olifant.Tests
 			H.m_ReadingOptions.m_sTrgLang = "de-DE";
 			H.NewDocument();
 			H.SaveDocumentAs(Tmp("de.olf"));
-			Assert.False(G.ImportDocument(Tmp("de.olf"), ExportTo.ILF));
+			Assert.False(G.ImportDocument(Tmp("de.olf"), ExportTo.OLF));
 			Assert.Equal(4, G.m_V.Count);
 		}
 
@@ -80,7 +80,7 @@ namespace Olifant.Tests
 			Assert.True(F.SaveDocumentAs(Tmp("save.olf")));
 			Assert.Equal(TMDocument.TMFORMAT_OLIFANT, F.m_Doc.m_nFormat);
 			MainForm G = new MainForm();
-			Assert.True(G.OpenDocument(Tmp("save.olf"), ExportTo.ILF));
+			Assert.True(G.OpenDocument(Tmp("save.olf"), ExportTo.OLF));
 			Assert.Equal(3, G.m_V.Count);
 			Assert.Equal("Acme", G.m_V[0]["Client"]);
 			Assert.Equal("Client", Column(G, 9));

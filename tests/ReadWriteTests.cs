@@ -53,7 +53,7 @@ namespace Olifant.Tests
 			G.m_Doc.m_Users.m_aOrder.Add("EF");
 			G.m_Doc.m_Users.m_htPairs.Add("EF", "Eve");
 			G.SaveDocumentAs(Tmp("users.olf"));
-			F.ImportDocument(Tmp("users.olf"), ExportTo.ILF);
+			F.ImportDocument(Tmp("users.olf"), ExportTo.OLF);
 			Assert.Equal(new object[] { "AB", "CD", "EF" }, F.m_Doc.m_Users.m_aOrder.ToArray());
 		}
 
@@ -71,7 +71,7 @@ namespace Olifant.Tests
 				F.m_Doc.AddRow(false, "", "one", "un", dt, "", DateTime.MinValue, "", 0, DateTime.MinValue);
 				F.SaveDocumentAs(Tmp("dates.olf"));
 				MainForm G = new MainForm();
-				Assert.True(G.OpenDocument(Tmp("dates.olf"), ExportTo.ILF));
+				Assert.True(G.OpenDocument(Tmp("dates.olf"), ExportTo.OLF));
 				Assert.Equal(DateTime.MinValue, G.m_V[0]["ChangeDate"]);
 				Assert.Equal(DateTime.MinValue, G.m_V[0]["UsageDate"]);
 				Assert.Equal(dt, G.m_V[0]["CreationDate"]);

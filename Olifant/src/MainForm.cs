@@ -38,7 +38,7 @@ namespace Olifant
 		// The export to a Wordfast glossary, beside the TMFORMAT_ values of TMDocument.
 		internal const int FORMAT_WFGLOSSARY = 5;
 		// The formats of the file dialog's filters, in their order.
-		private static readonly int[] m_aFilterFormats = { ExportTo.ILF, ExportTo.TMX,
+		private static readonly int[] m_aFilterFormats = { ExportTo.OLF, ExportTo.TMX,
 			ExportTo.WORDFAST_TM, ExportTo.TRADOS_TXT_TM };
 		private const string FILE_FILTERS = "Olifant documents (*.olf)|*.olf|TMX documents (*.tmx)|*.tmx|"
 			+ "Wordfast TM (*.txt)|*.txt|Trados text TM (*.txt)|*.txt";
@@ -218,7 +218,7 @@ namespace Olifant
 			{
 				switch ( p_nFormat )
 				{
-					case ExportTo.ILF:
+					case ExportTo.OLF:
 						bRes = m_Doc.Load(p_sPath, p_bImport, m_ReadingOptions, this);
 						break;
 					case ExportTo.WORDFAST_TM:

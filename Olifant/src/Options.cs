@@ -23,7 +23,7 @@ namespace Olifant
 	[ComVisible(false)]
 	public class ExportTo
 	{
-		public const int ILF = TMDocument.TMFORMAT_OLIFANT;
+		public const int OLF = TMDocument.TMFORMAT_OLIFANT;
 		public const int TMX = TMDocument.TMFORMAT_TMX;
 		public const int WORDFAST_TM = TMDocument.TMFORMAT_WF;
 		public const int TRADOS_TXT_TM = TMDocument.TMFORMAT_TWBTXT;

@@ -125,7 +125,7 @@ namespace Olifant
 			// Check the import format
 			switch (m_nFormat)
 			{
-				case ExportTo.ILF:
+				case ExportTo.OLF:
 					this.Text += "Olifant Document";
 					break;
 				case ExportTo.TMX:
@@ -188,7 +188,7 @@ namespace Olifant
 			// Set up Encodings
 			switch (m_nFormat)
 			{
-				case ExportTo.ILF:
+				case ExportTo.OLF:
 				case ExportTo.TMX:
 				case ExportTo.TRADOS_TM:
 					m_cbEncoding.Text = "<Not Applicable>";
@@ -221,7 +221,7 @@ namespace Olifant
 			// Set up time differences
 			switch (m_nFormat)
 			{
-				case ExportTo.ILF:
+				case ExportTo.OLF:
 				case ExportTo.TMX:
 				case ExportTo.TRADOS_TM:
 					m_edTimeDifference.Text = "<N/A>";
@@ -305,7 +305,7 @@ namespace Olifant
 				case ExportTo.TRADOS_TXT_TM:
 					p_Data.m_sEncoding = m_cbEncoding.Text;
 					break;
-				case ExportTo.ILF:
+				case ExportTo.OLF:
 				case ExportTo.TMX:
 				case ExportTo.TRADOS_TM:
 				default:
