@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Olifant.Tests
 {
-	public class SlipTests
+	public class DocumentTests
 	{
 		static string Tmp(string p_sName) => Path.Combine(Path.GetTempPath(), p_sName);
 
@@ -36,8 +36,8 @@ namespace Olifant.Tests
 			MainForm F = new MainForm();
 			TMDocument D = Doc(F, "Client");
 			Row(D, "A");
-			Assert.True(D.ExportAsTMX(Tmp("slip1.tmx"), false, new DataView(D.m_D.Tables[0]), F.m_aFields, 14));
-			Assert.Single(Regex.Matches(File.ReadAllText(Tmp("slip1.tmx")), "x-TXT:Client"));
+			Assert.True(D.ExportAsTMX(Tmp("doc1.tmx"), false, new DataView(D.m_D.Tables[0]), F.m_aFields, 14));
+			Assert.Single(Regex.Matches(File.ReadAllText(Tmp("doc1.tmx")), "x-TXT:Client"));
 		}
 
 		[Fact]
@@ -46,10 +46,10 @@ namespace Olifant.Tests
 			TMDocument D = Doc(new MainForm(), "Client");
 			Row(D, "A");
 			Row(D, "B");
-			Assert.True(D.Save(Tmp("slip2.olf")));
+			Assert.True(D.Save(Tmp("doc2.olf")));
 			MainForm F = new MainForm();
 			D = Doc(F, "Client", "Project");
-			Assert.True(D.Load(Tmp("slip2.olf"), true, new ReadingOptions(), F));
+			Assert.True(D.Load(Tmp("doc2.olf"), true, new ReadingOptions(), F));
 			Assert.Equal("B", D.m_D.Tables[0].Rows[1]["Client"]);
 		}
 
@@ -74,14 +74,14 @@ namespace Olifant.Tests
 		[Fact]
 		public void WordfastSkipsSixFieldLinesWithoutCountingErrors()
 		{
-			File.WriteAllText(Tmp("slip5.txt"), string.Concat(Enumerable.Repeat("\tu\t0\ten-US\tone\tfr-FR\r\n", 35))
+			File.WriteAllText(Tmp("doc5.txt"), string.Concat(Enumerable.Repeat("\tu\t0\ten-US\tone\tfr-FR\r\n", 35))
 				+ "\tu\t0\ten-US\tone\tfr-FR\tun\r\n");
 			MainForm F = new MainForm();
 			TMDocument D = Doc(F);
 			WFTransformer T = new WFTransformer();
 			T.SetLog(new TestLog());
 			ReadingOptions O = new ReadingOptions();
-			T.Load(Tmp("slip5.txt"), ref O, false, ref D, F);
+			T.Load(Tmp("doc5.txt"), ref O, false, ref D, F);
 			Assert.Single(D.m_D.Tables[0].Rows);
 		}
 
@@ -90,13 +90,13 @@ namespace Olifant.Tests
 		{
 			string sTU = "<tu><prop type=\"x-TXT:Client\">{0}</prop><tuv xml:lang=\"en-US\"><seg>one</seg></tuv>"
 				+ "<tuv xml:lang=\"fr-FR\"><seg>un</seg></tuv></tu>";
-			File.WriteAllText(Tmp("slip6.tmx"), "<tmx version=\"1.4\"><header creationtool=\"T\" creationtoolversion=\"1\""
+			File.WriteAllText(Tmp("doc6.tmx"), "<tmx version=\"1.4\"><header creationtool=\"T\" creationtoolversion=\"1\""
 				+ " segtype=\"sentence\" datatype=\"plaintext\" o-tmf=\"T\" adminlang=\"en\" srclang=\"en-US\"><note>h</note></header><body>"
 				+ string.Format(sTU, "A") + string.Format(sTU, "B") + "</body></tmx>");
 			MainForm F = new MainForm();
 			TMDocument D = Doc(F);
 			ReadingOptions O = new ReadingOptions();
-			Assert.True(D.LoadTMX(Tmp("slip6.tmx"), ref O, false, F));
+			Assert.True(D.LoadTMX(Tmp("doc6.tmx"), ref O, false, F));
 			Assert.Equal("one", D.m_D.Tables[0].Rows[0]["Source"]);
 			Assert.Equal("B", D.m_D.Tables[0].Rows[1]["Client"]);
 		}
